@@ -876,8 +876,9 @@ namespace torneTec.PlatformObjects
             {
                 try
                 {
-                    if (RegisterInfo != null)
-                        return RegisterInfo.ConnectionType;
+                    object connection;
+                    if (GetDevicePropertyValue("DeviceConnection", out connection) && DeviceConnectionType.dctNetworkClient.Equals(connection))
+                        return InterfaceConnectionType.ConnectNetwork;
 
                     return InterfaceConnectionType.ConnectDirect;
                 }
@@ -1122,7 +1123,7 @@ namespace torneTec.PlatformObjects
         [Browsable(false)]
         public IPmIOPlatforms IOPlatforms
         {
-            get { return null; }
+            get { return new DS1401IOPlatforms(this); }
         }
 
         private MABXAssignmentController m_assignmentController;
@@ -1277,6 +1278,11 @@ namespace torneTec.PlatformObjects
                         break;
                 }
             }
+
+            if (m_iomoduleInfo != null && (propertyname == "IOBoardType" || propertyname == "IOBoardrevision" || propertyname == "IOBoardseries"))
+                m_iomoduleInfo.UpdateGUI();
+            if (m_memoryInfo != null && (propertyname == "FlashEPROMSize" || propertyname == "GlobalRAMSize" || propertyname == "LocalRAMSize"))
+                m_memoryInfo.UpdateGUI();
 
             return 0; //E_OK
         }

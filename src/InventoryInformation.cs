@@ -8,7 +8,6 @@ using System.Xml.Serialization;
 
 using torneTec.Common.MessageHandler;
 using torneTec.Common.MessageHandler.MessageWrapper;
-using torneTec.InterfaceDefinitions.PlatformManagement.Automation;
 using torneTec.PlatformBase;
 using torneTec.PlatformBase.Messages;
 using torneTec.PlatformManagement.Automation;
@@ -22,16 +21,23 @@ namespace torneTec.PlatformObjects
     [TypeConverter(typeof(ExpandableObjectConverter))]
     public class InventoryInformation : IPmInventoryInformation
     {
+        private CmnDS.IDeviceVersionStream m_versionStream;
+
+        public InventoryInformation(CmnDS.IDeviceVersionStream versionStream)
+        {
+            m_versionStream = versionStream;
+        }
+
         [LocalizableDisplayName("IDS_DISPLAY_NAME_MODULE_VERSION", "torneTec.PlatformObjects.RDV.Resources.RDVResources", "torneTec.PlatformBase")]
         [LocalizableDescription("IDS_DESCRIPTION_MODULE_VERSION", "torneTec.PlatformObjects.RDV.Resources.RDVResources", "torneTec.PlatformBase")]
         string IPmInventoryInformation.ModuleVersion
         {
-            get { return "---"; }
+            get { return (m_versionStream != null ? m_versionStream.ModuleVersion : null) ?? "---"; }
         }
 
         string IPmInventoryInformation.XMLInventoryInformation
         {
-            get { return "---"; }
+            get { return (m_versionStream != null ? m_versionStream.VersionStream : null) ?? "---"; }
         }
     }
 }

@@ -3,12 +3,7 @@
 using System;
 using System.Runtime.InteropServices;
 using torneTec.PlatformManagement.Automation;
-using torneTec.PlatformManagement.Unit.Automation;
 using torneTec.PlatformManagement.PlatformObjects;
-using torneTec.PlatformManagement.Unit;
-using PmUnits = torneTec.PlatformManagement.Unit;
-using PmStateManagement = torneTec.PlatformManagement.StateManagement;
-using PmAutoSTE = torneTec.PlatformManagement.PlatformObjects.StateManagement.AutomationStateMachineExecutor;
 
 #endregion
 
