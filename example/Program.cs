@@ -70,7 +70,15 @@ Console.WriteLine($"ConnectionState: {automation.ConnectionState}, PlugState: {a
 
 // Board information.
 IPmMABXMemoryInfo memory = automation.MemoryInfo;
-Console.WriteLine($"Memory: flash {memory.FlashEPROMSize} bytes, global RAM {memory.GlobalRAMSize} bytes, local RAM {memory.LocalRAMSize} bytes");
+try
+{
+    Console.WriteLine($"Memory: flash {memory.FlashEPROMSize} bytes, global RAM {memory.GlobalRAMSize} bytes, local RAM {memory.LocalRAMSize} bytes");
+}
+catch (COMException ex)
+{
+    MABXMemoryInfo grid = (MABXMemoryInfo)memory;
+    Console.WriteLine($"Memory: {ex.Message} The grid shows flash {grid.FlashEpromSizeInternal}, global RAM {grid.GlobalRamSizeInternal}, local RAM {grid.LocalRamSizeInternal}");
+}
 IPmMABXBoardDetails details = automation.BoardDetails;
 Console.WriteLine($"Board: version {details.BoardVersion}, serial {details.SerialNumber}, processor {details.ProcessorType} at {details.ProcessorFrequency} MHz, bus {details.BusFrequency} MHz, port {details.PortAddress}");
 Console.WriteLine($"Board: processor {details.ProcessorTemperature} C, board {details.BoardTemperature} C, battery {details.BatteryVoltage} V, runtime {((MABXBoardDetails)details).RuntimeCounterInternal} h");

@@ -32,12 +32,12 @@ namespace torneTec.PlatformObjects
         [LocalizableDescription("IDS_DESCRIPTION_MODULE_VERSION", "torneTec.PlatformObjects.RDV.Resources.RDVResources", "torneTec.PlatformBase")]
         string IPmInventoryInformation.ModuleVersion
         {
-            get { return (m_versionStream != null ? m_versionStream.ModuleVersion : null) ?? "---"; }
+            get { return m_versionStream?.ModuleVersion ?? "---"; }
         }
 
         string IPmInventoryInformation.XMLInventoryInformation
         {
-            get { return (m_versionStream != null ? m_versionStream.VersionStream : null) ?? "---"; }
+            get { return m_versionStream?.VersionStream ?? "---"; }
         }
     }
 }
