@@ -93,7 +93,15 @@ Console.WriteLine($"Inventory: module version {automation.InventoryInformation.M
 Console.WriteLine($"IP address: {platform.GetPlatformInformation(DS1401PlatformInformationIdentifiers.IPAddress)}");
 
 // Real-time application, calibration, measurement and flash.
-automation.LoadRealtimeApplication(args[1]);
+try
+{
+    automation.LoadRealtimeApplication(args[1]);
+}
+catch (COMException ex)
+{
+    Console.WriteLine($"Loading refused: {ex.Message}");
+    return 1;
+}
 IPmRealTimeApplication application = automation.RealTimeApplication;
 Console.WriteLine($"RealTimeApplication: {application.Name}, {application.FullPath}, built {application.BuildDateTime:yyyy-MM-dd HH:mm}");
 Console.WriteLine($"Experiment: {platform.ExperimentName}, variable descriptions: {string.Join(", ", (string[])automation.VariableDescriptions)}");

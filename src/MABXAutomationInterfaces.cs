@@ -3,7 +3,7 @@ namespace torneTec.PlatformManagement.Automation
     using System.Runtime.InteropServices;
 
     /// <summary>
-    /// Automation interface of the DS1401 (MicroAutoBox) platform.
+    /// Automation interface of the DS1401 platform.
     /// </summary>
     [ComVisible(true)]
     public interface IPmMABXPlatform

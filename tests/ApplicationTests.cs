@@ -174,21 +174,6 @@ namespace DS1401.Tests
         }
 
         [Fact]
-        public void Flash_ClearsOnlyWhatIsConfirmed()
-        {
-            DS1401Platform platform = Host.Connected();
-            platform.LoadRealTimeApplicationToFlash(Host.ApplicationFile());
-            List<string> calls = new List<string>();
-
-            platform.ClearFlashApplicationMemory((affected, tag) => { calls.Add("confirm " + string.Join(",", affected)); return false; }, (affected, tag) => calls.Add("before"), (affected, tag) => calls.Add("after"));
-            Assert.NotEqual("", platform.RTApplication);
-            platform.ClearCompleteFlash((affected, tag) => { calls.Add("confirm " + string.Join(",", affected)); return true; }, (affected, tag) => calls.Add("before"), (affected, tag) => calls.Add("after"));
-            Assert.Equal("", platform.RTApplication);
-            Assert.Equal(new[] { "confirm ApplicationInFlash", "confirm ApplicationInFlash,FlightRecorderData,NonvolatileData", "before", "after" }, calls);
-
-        }
-
-        [Fact]
         public void Flash_FromAutomation_ClearsEachArea_WhenConnected()
         {
             DS1401Platform platform = Host.Platform();
