@@ -63,15 +63,15 @@ namespace torneTec.PlatformObjects
             StringComparer ordinalIgnoreCase = StringComparer.OrdinalIgnoreCase;
             if (ordinalIgnoreCase.Compare(strArray[1], "GByte") == 0)
             {
-                num *= 0x40000000;
+                num = checked(num * 0x40000000);
             }
             else if (ordinalIgnoreCase.Compare(strArray[1], "MByte") == 0)
             {
-                num *= 0x100000;
+                num = checked(num * 0x100000);
             }
             else if (ordinalIgnoreCase.Compare(strArray[1], "KByte") == 0)
             {
-                num *= 0x400;
+                num = checked(num * 0x400);
             }
             else
             {

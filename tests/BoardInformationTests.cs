@@ -50,6 +50,10 @@ namespace DS1401.Tests
             Assert.Throws<COMException>(() => memory.GlobalRAMSize);
             Assert.Throws<COMException>(() => memory.LocalRAMSize);
             Assert.Equal("-", ((MABXMemoryInfo)memory).LocalRamSizeInternal);
+
+            IPmMABXMemoryInfo tooLarge = ((IPmMABXPlatform)Host.Connected("GlobalRAMSize=2 GByte", "FlashEPROMSize=3000 MByte")).MemoryInfo;
+            Assert.Throws<COMException>(() => tooLarge.GlobalRAMSize);
+            Assert.Throws<COMException>(() => tooLarge.FlashEPROMSize);
         }
 
         [Fact]
