@@ -14,7 +14,7 @@ using Xunit;
 namespace DS1401.Tests
 {
     /// <summary>
-    /// Jobs 15 to 18: real-time application, online calibration, measurement and flash.
+    /// Real-time application, online calibration, measurement and flash.
     /// </summary>
     public class ApplicationTests
     {

@@ -11,7 +11,7 @@ using Xunit;
 namespace DS1401.Tests
 {
     /// <summary>
-    /// Jobs 9 to 14: memory, board details, IO module, IO platforms, inventory and IP address.
+    /// Memory, board details, IO module, IO platforms, inventory and IP address.
     /// </summary>
     public class BoardInformationTests
     {

@@ -14,7 +14,7 @@ using Xunit;
 namespace DS1401.Tests
 {
     /// <summary>
-    /// Jobs 19 to 22: wizard pages, menu entries, variable descriptions and automation from another thread.
+    /// Wizard pages, menu entries, variable descriptions and automation from another thread.
     /// </summary>
     public class HostTests
     {

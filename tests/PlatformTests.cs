@@ -12,7 +12,7 @@ using Xunit;
 namespace DS1401.Tests
 {
     /// <summary>
-    /// Jobs 1 to 8: start, registration, connection settings, assignment, connection.
+    /// Start, registration, connection settings, assignment, connection.
     /// </summary>
     public class PlatformTests
     {
