@@ -928,11 +928,11 @@ namespace torneTec.PlatformObjects
         {
             get
             {
-                string f = "127.0.0.1";
+                string netClient = "127.0.0.1";
 
                 if (ConnectionType == InterfaceConnectionType.ConnectDirect && !IsAutomated)
                 {
-                    f = RDVResources.IDS_DEFAULT_VALUE;
+                    netClient = RDVResources.IDS_DEFAULT_VALUE;
                 }
                 else
                 {
@@ -942,7 +942,7 @@ namespace torneTec.PlatformObjects
 
                         bool success = GetDevicePropertyValue("NetworkClient", out result);
                         if (success)
-                            f = (string)result;
+                            netClient = (string)result;
                         else
                             throw new COMException(RDVResources.IDS_PROPERTY_NOT_AVAILABLE);
                     }
@@ -954,7 +954,7 @@ namespace torneTec.PlatformObjects
                 }
 
 
-                return f;
+                return netClient;
             }
             set
             {
@@ -1192,11 +1192,9 @@ namespace torneTec.PlatformObjects
         /// <inheritdoc />
         public override int OnSingleDevicePropertyChanged(string propertyName)
         {
-            string propertyname = propertyName;
-
             if (m_boardDetails != null)
             {
-                switch (propertyname)
+                switch (propertyName)
                 {
                     case "ProcessorTemperature":
                         m_boardDetails.UpdateGridProperty("ProcessorTemperatureInternal");
@@ -1227,7 +1225,7 @@ namespace torneTec.PlatformObjects
             }
             if (m_generalSettings != null)
             {
-                switch (propertyname)
+                switch (propertyName)
                 {
                     case "EnableVariableObserver":
                         m_generalSettings.UpdateGridProperty("EnableVariableObserver");
@@ -1242,7 +1240,7 @@ namespace torneTec.PlatformObjects
             }
             if (m_MABXAssignment != null)
             {
-                switch (propertyname)
+                switch (propertyName)
                 {
                     case "AssignmentMode":
                         m_MABXAssignment.UpdateGridProperty("ModeInternal");
@@ -1265,7 +1263,7 @@ namespace torneTec.PlatformObjects
             }
             if (m_RealTimeApplication != null)
             {
-                switch (propertyname)
+                switch (propertyName)
                 {
                     case "LoadedApplication":
                         m_RealTimeApplication.UpdateGridProperty("FullPath");
@@ -1279,9 +1277,9 @@ namespace torneTec.PlatformObjects
                 }
             }
 
-            if (m_iomoduleInfo != null && (propertyname == "IOBoardType" || propertyname == "IOBoardrevision" || propertyname == "IOBoardseries"))
+            if (m_iomoduleInfo != null && (propertyName == "IOBoardType" || propertyName == "IOBoardrevision" || propertyName == "IOBoardseries"))
                 m_iomoduleInfo.UpdateGUI();
-            if (m_memoryInfo != null && (propertyname == "FlashEPROMSize" || propertyname == "GlobalRAMSize" || propertyname == "LocalRAMSize"))
+            if (m_memoryInfo != null && (propertyName == "FlashEPROMSize" || propertyName == "GlobalRAMSize" || propertyName == "LocalRAMSize"))
                 m_memoryInfo.UpdateGUI();
 
             return 0; //E_OK
@@ -1766,9 +1764,8 @@ namespace torneTec.PlatformObjects
         public override object GetPlatformInformation(PlatformInformation poInformation)
         {
             object result = null;
-            PlatformInformation pInform = poInformation;
 
-            switch (pInform)
+            switch (poInformation)
             {
                 case DS1401PlatformInformationIdentifiers.IPAddress:
                     result = this.MABXIPAddress;
