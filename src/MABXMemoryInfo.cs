@@ -54,22 +54,22 @@ namespace torneTec.PlatformObjects
 
         private int GetByteInterpretation(string strRep)
         {
-            string[] strArray = strRep.Split(new char[] { ' ' });
+            string[] parts = strRep.Split(new char[] { ' ' });
             int num = 0;
-            if (!int.TryParse(strArray[0], out num))
+            if (!int.TryParse(parts[0], out num))
             {
                 throw new Exception();
             }
             StringComparer ordinalIgnoreCase = StringComparer.OrdinalIgnoreCase;
-            if (ordinalIgnoreCase.Compare(strArray[1], "GByte") == 0)
+            if (ordinalIgnoreCase.Compare(parts[1], "GByte") == 0)
             {
                 num = checked(num * 0x40000000);
             }
-            else if (ordinalIgnoreCase.Compare(strArray[1], "MByte") == 0)
+            else if (ordinalIgnoreCase.Compare(parts[1], "MByte") == 0)
             {
                 num = checked(num * 0x100000);
             }
-            else if (ordinalIgnoreCase.Compare(strArray[1], "KByte") == 0)
+            else if (ordinalIgnoreCase.Compare(parts[1], "KByte") == 0)
             {
                 num = checked(num * 0x400);
             }
@@ -96,108 +96,108 @@ namespace torneTec.PlatformObjects
             }
         }
 
-        [torneTec.Visualization.PropertyGrid.LocalizableDisplayName("IDS_DISPLAY_NAME_FLASH_EEPROM_SIZE", "torneTec.PlatformObjects.RDV.Resources.RDVResources", "torneTec.PlatformBase"), torneTec.Visualization.PropertyGrid.SortOrder(0x4844), HelpID(0x300200d), NotifyParentProperty(true), torneTec.Visualization.PropertyGrid.LocalizableDescription("IDS_DESCRIPTION_FLASH_EEPROM_SIZE", "torneTec.PlatformObjects.RDV.Resources.RDVResources", "torneTec.PlatformBase")]
+        [torneTec.Visualization.PropertyGrid.LocalizableDisplayName("IDS_DISPLAY_NAME_FLASH_EEPROM_SIZE", "torneTec.PlatformObjects.RDV.Resources.RDVResources", "torneTec.PlatformBase"), torneTec.Visualization.PropertyGrid.SortOrder(18500), HelpID(50339853), NotifyParentProperty(true), torneTec.Visualization.PropertyGrid.LocalizableDescription("IDS_DESCRIPTION_FLASH_EEPROM_SIZE", "torneTec.PlatformObjects.RDV.Resources.RDVResources", "torneTec.PlatformBase")]
         public string FlashEpromSizeInternal
         {
             get
             {
-                object obj2;
+                object value;
                 try
                 {
-                    if (this.m_device.GetDevicePropertyValue(IDS_FLASH_EPROM_SIZE, out obj2))
+                    if (this.m_device.GetDevicePropertyValue(IDS_FLASH_EPROM_SIZE, out value))
                     {
-                        if (("-" == ((string) obj2)) || ("" == ((string) obj2)))
+                        if (("-" == ((string) value)) || ("" == ((string) value)))
                         {
-                            obj2 = global::torneTec.PlatformObjects.RDV.Resources.RDVResources.IDS_DEFAULT_VALUE;
+                            value = global::torneTec.PlatformObjects.RDV.Resources.RDVResources.IDS_DEFAULT_VALUE;
                         }
                     }
                     else
                     {
-                        obj2 = global::torneTec.PlatformObjects.RDV.Resources.RDVResources.IDS_DEFAULT_VALUE;
+                        value = global::torneTec.PlatformObjects.RDV.Resources.RDVResources.IDS_DEFAULT_VALUE;
                     }
                 }
                 catch (Exception exception)
                 {
                     if (!this.m_device.IsAutomated)
                     {
-                        obj2 = global::torneTec.PlatformObjects.RDV.Resources.RDVResources.IDS_DEFAULT_VALUE;
+                        value = global::torneTec.PlatformObjects.RDV.Resources.RDVResources.IDS_DEFAULT_VALUE;
                     }
                     else
                     {
                         throw exception;
                     }
                 }
-                return (string) obj2;
+                return (string) value;
             }
         }
 
-        [torneTec.Visualization.PropertyGrid.SortOrder(0x47e0), torneTec.Visualization.PropertyGrid.LocalizableDescription("IDS_DESCRIPTION_GLOBAL_RAM_SIZE", "torneTec.PlatformObjects.RDV.Resources.RDVResources", "torneTec.PlatformBase"), HelpID(0x300200e), NotifyParentProperty(true), torneTec.Visualization.PropertyGrid.LocalizableDisplayName("IDS_DISPLAY_NAME_GLOBAL_RAM_SIZE", "torneTec.PlatformObjects.RDV.Resources.RDVResources", "torneTec.PlatformBase")]
+        [torneTec.Visualization.PropertyGrid.SortOrder(18400), torneTec.Visualization.PropertyGrid.LocalizableDescription("IDS_DESCRIPTION_GLOBAL_RAM_SIZE", "torneTec.PlatformObjects.RDV.Resources.RDVResources", "torneTec.PlatformBase"), HelpID(50339854), NotifyParentProperty(true), torneTec.Visualization.PropertyGrid.LocalizableDisplayName("IDS_DISPLAY_NAME_GLOBAL_RAM_SIZE", "torneTec.PlatformObjects.RDV.Resources.RDVResources", "torneTec.PlatformBase")]
         public string GlobalRamSizeInternal
         {
             get
             {
-                object obj2;
+                object value;
                 try
                 {
-                    if (this.m_device.GetDevicePropertyValue(IDS_GLOBAL_RAM_SIZE, out obj2))
+                    if (this.m_device.GetDevicePropertyValue(IDS_GLOBAL_RAM_SIZE, out value))
                     {
-                        if (("-" == ((string) obj2)) || ("" == ((string) obj2)))
+                        if (("-" == ((string) value)) || ("" == ((string) value)))
                         {
-                            obj2 = global::torneTec.PlatformObjects.RDV.Resources.RDVResources.IDS_DEFAULT_VALUE;
+                            value = global::torneTec.PlatformObjects.RDV.Resources.RDVResources.IDS_DEFAULT_VALUE;
                         }
                     }
                     else
                     {
-                        obj2 = global::torneTec.PlatformObjects.RDV.Resources.RDVResources.IDS_DEFAULT_VALUE;
+                        value = global::torneTec.PlatformObjects.RDV.Resources.RDVResources.IDS_DEFAULT_VALUE;
                     }
                 }
                 catch (Exception exception)
                 {
                     if (!this.m_device.IsAutomated)
                     {
-                        obj2 = global::torneTec.PlatformObjects.RDV.Resources.RDVResources.IDS_DEFAULT_VALUE;
+                        value = global::torneTec.PlatformObjects.RDV.Resources.RDVResources.IDS_DEFAULT_VALUE;
                     }
                     else
                     {
                         throw exception;
                     }
                 }
-                return (string) obj2;
+                return (string) value;
             }
         }
 
-        [torneTec.Visualization.PropertyGrid.SortOrder(0x477c), torneTec.Visualization.PropertyGrid.LocalizableDescription("IDS_DESCRIPTION_LOCAL_RAM_SIZE", "torneTec.PlatformObjects.RDV.Resources.RDVResources", "torneTec.PlatformBase"), HelpID(0x300200f), torneTec.Visualization.PropertyGrid.LocalizableDisplayName("IDS_DISPLAY_NAME_LOCAL_RAM_SIZE", "torneTec.PlatformObjects.RDV.Resources.RDVResources", "torneTec.PlatformBase"), NotifyParentProperty(true)]
+        [torneTec.Visualization.PropertyGrid.SortOrder(18300), torneTec.Visualization.PropertyGrid.LocalizableDescription("IDS_DESCRIPTION_LOCAL_RAM_SIZE", "torneTec.PlatformObjects.RDV.Resources.RDVResources", "torneTec.PlatformBase"), HelpID(50339855), torneTec.Visualization.PropertyGrid.LocalizableDisplayName("IDS_DISPLAY_NAME_LOCAL_RAM_SIZE", "torneTec.PlatformObjects.RDV.Resources.RDVResources", "torneTec.PlatformBase"), NotifyParentProperty(true)]
         public string LocalRamSizeInternal
         {
             get
             {
-                object obj2;
+                object value;
                 try
                 {
-                    if (this.m_device.GetDevicePropertyValue(IDS_LOCAL_RAM_SIZE, out obj2))
+                    if (this.m_device.GetDevicePropertyValue(IDS_LOCAL_RAM_SIZE, out value))
                     {
-                        if (("-" == ((string) obj2)) || ("" == ((string) obj2)))
+                        if (("-" == ((string) value)) || ("" == ((string) value)))
                         {
-                            obj2 = global::torneTec.PlatformObjects.RDV.Resources.RDVResources.IDS_DEFAULT_VALUE;
+                            value = global::torneTec.PlatformObjects.RDV.Resources.RDVResources.IDS_DEFAULT_VALUE;
                         }
                     }
                     else
                     {
-                        obj2 = global::torneTec.PlatformObjects.RDV.Resources.RDVResources.IDS_DEFAULT_VALUE;
+                        value = global::torneTec.PlatformObjects.RDV.Resources.RDVResources.IDS_DEFAULT_VALUE;
                     }
                 }
                 catch (Exception exception)
                 {
                     if (!this.m_device.IsAutomated)
                     {
-                        obj2 = global::torneTec.PlatformObjects.RDV.Resources.RDVResources.IDS_DEFAULT_VALUE;
+                        value = global::torneTec.PlatformObjects.RDV.Resources.RDVResources.IDS_DEFAULT_VALUE;
                     }
                     else
                     {
                         throw exception;
                     }
                 }
-                return (string) obj2;
+                return (string) value;
             }
         }
 
@@ -210,11 +210,11 @@ namespace torneTec.PlatformObjects
                 {
                     throw new COMException(global::torneTec.PlatformObjects.Common.Resources.CommonResources.IDS_EXCEPT_PROP_NOT_READABLE_WHILE_DISCONNECTED);
                 }
-                string str = this.FlashEpromSizeInternal;
+                string sizeText = this.FlashEpromSizeInternal;
                 int byteInterpretation = 0;
                 try
                 {
-                    byteInterpretation = this.GetByteInterpretation(str);
+                    byteInterpretation = this.GetByteInterpretation(sizeText);
                 }
                 catch (Exception)
                 {
@@ -233,11 +233,11 @@ namespace torneTec.PlatformObjects
                 {
                     throw new COMException(global::torneTec.PlatformObjects.Common.Resources.CommonResources.IDS_EXCEPT_PROP_NOT_READABLE_WHILE_DISCONNECTED);
                 }
-                string str = this.GlobalRamSizeInternal;
+                string sizeText = this.GlobalRamSizeInternal;
                 int byteInterpretation = 0;
                 try
                 {
-                    byteInterpretation = this.GetByteInterpretation(str);
+                    byteInterpretation = this.GetByteInterpretation(sizeText);
                 }
                 catch (Exception)
                 {
@@ -256,11 +256,11 @@ namespace torneTec.PlatformObjects
                 {
                     throw new COMException(global::torneTec.PlatformObjects.Common.Resources.CommonResources.IDS_EXCEPT_PROP_NOT_READABLE_WHILE_DISCONNECTED);
                 }
-                string str = this.LocalRamSizeInternal;
+                string sizeText = this.LocalRamSizeInternal;
                 int byteInterpretation = 0;
                 try
                 {
-                    byteInterpretation = this.GetByteInterpretation(str);
+                    byteInterpretation = this.GetByteInterpretation(sizeText);
                 }
                 catch (Exception)
                 {
