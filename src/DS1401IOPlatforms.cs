@@ -37,34 +37,34 @@ namespace torneTec.PlatformObjects
             //create a entry in the collection.
             if (m_ioPlatforms != null)
             {
-                object value1;
+                object typeValue;
 
-                bool bErr = Convert.ToBoolean(platform.GetDevicePropertyValue(IDS_IO_BOARD_TYPE, out value1));
+                bool success = platform.GetDevicePropertyValue(IDS_IO_BOARD_TYPE, out typeValue);
 
-                object value2;
+                object serialValue;
 
 
-                if (bErr)
+                if (success)
                 {
-                    bErr = Convert.ToBoolean(platform.GetDevicePropertyValue(IDS_IO_BOARD_SERIES, out value2));
+                    success = platform.GetDevicePropertyValue(IDS_IO_BOARD_SERIES, out serialValue);
 
-                    object value3;
-                    if (bErr)
+                    object revisionValue;
+                    if (success)
                     {
-                        bErr = Convert.ToBoolean ( platform.GetDevicePropertyValue(IDS_IO_BOARD_REVISION, out value3));
-                        if (bErr)
+                        success = platform.GetDevicePropertyValue(IDS_IO_BOARD_REVISION, out revisionValue);
+                        if (success)
                         {
-                            string boardIndex = (string)value3;
-                            string boardtype = (string)value1;
-                            string serial = (string)value2;
+                            string boardRevision = (string)revisionValue;
+                            string boardtype = (string)typeValue;
+                            string serial = (string)serialValue;
 
-                            MABXIOPlatform ioPlatform = new MABXIOPlatform(boardIndex, boardtype, serial, IOPlatformType.UseLocalModules, boardtype);
+                            MABXIOPlatform ioPlatform = new MABXIOPlatform(boardRevision, boardtype, serial, IOPlatformType.UseLocalModules, boardtype);
                             m_ioPlatforms.Add(ioPlatform);
                         }
                     }
                 }
 
-                if (!bErr)
+                if (!success)
                 {
                     throw new COMException(RDVResources.IDS_EXCEPTION_UNABLE_TO_CREATE_IOPLATFORM_COLLECTION);                    
                 }
