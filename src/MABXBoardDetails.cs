@@ -176,13 +176,13 @@ namespace torneTec.PlatformObjects
             get
             {
                 string result = RDVResources.IDS_DEFAULT_VALUE;
-                int seconds = 0;
-                Int32.TryParse(base.RuntimeCounterInternal, out seconds);
+                int minutes = 0;
+                Int32.TryParse(base.RuntimeCounterInternal, out minutes);
                 //without zero access time will not be given.
-                if (seconds > 0)
+                if (minutes > 0)
                 {
                     //time is given in minutes
-                    TimeSpan runTime = new TimeSpan(0, seconds, 0);
+                    TimeSpan runTime = new TimeSpan(0, minutes, 0);
                     //format is in hrs:mins:secs 
                     result = runTime.ToString();
                     int indexOfSecs = result.LastIndexOf(":");
