@@ -51,7 +51,7 @@ namespace torneTec.PlatformObjects
         {
             get
             {
-                return (IPmMABXAssignment)this.platform.Assignment;
+                return this.platform.Assignment;
             }
         }
 
@@ -63,7 +63,7 @@ namespace torneTec.PlatformObjects
         {
             get
             {
-                return (IPmMABXGeneralSettings)platform.GeneralSettings;
+                return platform.GeneralSettings;
             }
         }
 
