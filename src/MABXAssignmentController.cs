@@ -45,7 +45,6 @@ namespace torneTec.PlatformObjects
                 if (devAssignInt != null)
                 {             
                 
-                    string portAddress = this.PortAddress;
                     string boardName = this.BoardName;
                     int serialNumber = this.SerialNumber;
                     
